@@ -1,0 +1,9 @@
+namespace UniversalPMBusGUI
+{
+    class AdvDataBase
+    {
+        public AdvDataBase()
+        {
+        }
+    }
+}
