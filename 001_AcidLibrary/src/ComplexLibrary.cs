@@ -19,6 +19,21 @@ namespace Acid_Library
         public double Distance;
     }
     /// <summary>
+    /// Complex number stored in rectangular coordinates
+    /// </summary>
+    public struct ComplexRect
+    {
+        /// <summary>
+        /// Real is the real part and Imag the imaginary part, a + bj.
+        /// </summary>
+        public ComplexRect(double R, double I)
+        {
+            Real = R; Imag = I;
+        }
+        public double Real;
+        public double Imag;
+    }
+    /// <summary>
     /// Provides a complete set of functions to operator
     /// on complex numbers
     /// </summary>
@@ -162,15 +177,14 @@ namespace Acid_Library
         /// Returns the arccosine of a complex 
         /// number
         /// </summary>
-        /// <param name="z">Acos(5 + 3j): -0.639666132257271 + 2.415432990482261j</param>
+        /// <param name="z">Acos(5 + 3j): 0.5469745802831137 - 2.452913742502812j</param>
         /// <returns></returns>
         /// <remarks>Accurate</remarks>
         public ComplexRect ACos(ComplexRect z)
         {
-            // This computes -j * Log(z + sqrt(z^2 - 1)), with the product formed as Pow(-j,
-            // Log(...)), that is Exp(Log(...) * Log(-j)). The results on each branch cut follow
-            // from the principal branches of Sqrt and Log.
-            return Pow(new ComplexRect(0, -1), Log(Addition(z, Sqrt(Subtraction(Square(z), new ComplexRect(1, 0))))));
+            // This computes -j * Log(z + j * sqrt(1 - z^2)), whose real part lies in [0, pi]. The
+            // results on each branch cut follow from the principal branches of Sqrt and Log.
+            return Multiplication(new ComplexRect(0, -1), Log(Addition(z, Multiplication(new ComplexRect(0, 1), Sqrt(Subtraction(new ComplexRect(1, 0), Square(z)))))));
         }
         /// <summary>
         /// Returns the hyperbolic cosine of a complex
@@ -191,28 +205,28 @@ namespace Acid_Library
         /// Gets the sine of a complex number
         /// </summary>
         /// <param name="z">5 + 3j</param>
-        /// <returns>Sin(z): 9.65437944816948m2.849764049336432j</returns>
+        /// <returns>Sin(z): -9.654125476854839 + 2.841692295606352j</returns>
         /// <remarks>Accurate</remarks>
         public ComplexRect Sin(ComplexRect z)
         {
             ComplexRect ExpPos = Exp(new ComplexRect(-z.Imag, z.Real));
             ComplexRect ExpNeg = Exp(new ComplexRect(z.Imag, -z.Real));
             // sin(z) = (e^(iz) - e^(-iz)) / (2j). Dividing by j swaps the real and imaginary parts
-            // and changes one sign, so the real part comes from the Imag difference and the
-            // imaginary part from the Real difference.
-            return new ComplexRect(0.5 * (ExpPos.Imag - ExpNeg.Imag), 0.5 * (ExpPos.Real - ExpNeg.Real));
+            // and negates the new imaginary part, so the real part comes from the Imag difference
+            // and the imaginary part from the Real difference taken the other way round.
+            return new ComplexRect(0.5 * (ExpPos.Imag - ExpNeg.Imag), 0.5 * (ExpNeg.Real - ExpPos.Real));
         }
         /// <summary>
         /// Returns the arcsine of a complex number
         /// </summary>
-        /// <param name="z">ASin(5 + 3j): 1.075861580335007 - 2.415432990482261j</param>
+        /// <param name="z">ASin(5 + 3j): 1.023821746511783 + 2.452913742502812j</param>
         /// <returns></returns>
         /// <remarks>Accurate</remarks>
         public ComplexRect ASin(ComplexRect z)
         {
-            // This uses Pow(j, z) in place of a plain j*z product, so the result depends on Exp(z
-            // * Log(j)) and on the principal branches of Sqrt and Log.
-            return Pow(new ComplexRect(0, -1), Log(Addition(Pow(new ComplexRect(0, 1), z), Sqrt(Subtraction(new ComplexRect(1,0), Square(z))))));
+            // This computes -j * Log(j * z + sqrt(1 - z^2)); the results on each branch cut follow
+            // from the principal branches of Sqrt and Log.
+            return Multiplication(new ComplexRect(0, -1), Log(Addition(Multiplication(new ComplexRect(0, 1), z), Sqrt(Subtraction(new ComplexRect(1,0), Square(z))))));
         }
         /// <summary>
         /// Returns the hyperbolic sine of a complex 
@@ -231,7 +245,7 @@ namespace Acid_Library
         /// <summary>
         /// Returns the tangent of a complex number
         /// </summary>
-        /// <param name="z">Tan(5 + 3j): 9.96973952121129m2.8383743934837227j</param>
+        /// <param name="z">Tan(5 + 3j): -0.002708235836224072 + 1.0041647106948153j</param>
         /// <returns></returns>
         /// <remarks>Accurate</remarks>
         public ComplexRect Tan(ComplexRect z)
@@ -242,7 +256,7 @@ namespace Acid_Library
         /// <summary>
         /// Returns the arctangent of a complex number
         /// </summary>
-        /// <param name="z">ATan(5 + 3j): 1.393363598054018 + 0.15070686305430922j</param>
+        /// <param name="z">ATan(5 + 3j): 1.4236790442393028 + 0.08656905917945845j</param>
         /// <returns></returns>
         /// <remarks>Accurate</remarks>
         public ComplexRect ATan(ComplexRect z)
@@ -251,7 +265,7 @@ namespace Acid_Library
             ComplexRect Temp2 = Subtraction(new ComplexRect(0, 1), z);
             // The quotient (j + z) / (j - z) is infinite or NaN when z equals j, because Division
             // then divides by zero.
-            return Division(Pow(new ComplexRect(0, 1), Log(Division(Temp1, Temp2))), new ComplexRect(2, 0)) ;
+            return Division(Multiplication(new ComplexRect(0, 1), Log(Division(Temp1, Temp2))), new ComplexRect(2, 0)) ;
         }
         /// <summary>
         /// Returns the hyperbolic tangent of a 
@@ -330,14 +344,15 @@ namespace Acid_Library
         /// <remarks>Accurate</remarks>
         public ComplexRect Sqrt(ComplexRect z)
         {
-            // Sq = |z| + Re(z) is never negative and is zero only for z with no positive real part
-            // and no imaginary part. The sign of the result's imaginary part follows z.Imag.
-            double Sq = System.Math.Sqrt((z.Real * z.Real) + (z.Imag * z.Imag)) + z.Real;
-            // When z lies on the negative real axis (or is zero), Sq is 0, so 0.5 / Sq is infinite
-            // and the imaginary part becomes NaN or infinity instead of a finite root. Example:
+            // Sq = |z| + |Re(z)| is zero only for z = 0. The sign of the result's imaginary part
+            // follows z.Imag (positive on the negative real axis: Sqrt(-4) = 2j).
+            double Sq = System.Math.Sqrt((z.Real * z.Real) + (z.Imag * z.Imag)) + System.Math.Abs(z.Real);
+            // Root = sqrt(Sq / 2) is the larger part and Imag / (2 * Root) the other; for a negative
+            // real part they swap places. Example:
             // Sqrt(5 + 3j) gives Sq = 5.830951894845301 + 5 = 10.830951894845301, so the real part
             // is sqrt(5.4154759474226505) = 2.3271176...
-            return new ComplexRect(System.Math.Sqrt(0.5 * Sq), System.Math.Sqrt(0.5 / Sq) * z.Imag);
+            double Root = System.Math.Sqrt(0.5 * Sq), Other = Sq == 0 ? 0 : 0.5 * z.Imag / Root;
+            return z.Real >= 0 ? new ComplexRect(Root, Other) : new ComplexRect(System.Math.Abs(Other), z.Imag < 0 ? -Root : Root);
         }
         /// <summary>
         /// Squares a complex number

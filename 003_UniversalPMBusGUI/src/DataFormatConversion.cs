@@ -34,12 +34,12 @@ namespace UniversalPMBusGUI
             return LinearConversion.GetBytes(x, exponent);
         }
         /// <summary>
-        /// Output-voltage settings, plus the command range 0xD0-0xFE, are read with the
-        /// output-voltage format.
+        /// Output-voltage settings and READ_VOUT, plus the command range 0xD0-0xFE, are read with
+        /// the output-voltage format.
         /// </summary>
         public static bool IsAVoutCommand(PMBus.code code)
         {
-            return (code.Equals(PMBus.code.VOUT_COMMAND) || code.Equals(PMBus.code.VOUT_TRIM) ||
+            return (code.Equals(PMBus.code.VOUT_COMMAND) || code.Equals(PMBus.code.VOUT_TRIM) || code.Equals(PMBus.code.READ_VOUT) ||
                 code.Equals(PMBus.code.VOUT_CAL_OFFSET) || code.Equals(PMBus.code.VOUT_MAX) ||
                 code.Equals(PMBus.code.VOUT_MARGIN_HIGH) || code.Equals(PMBus.code.VOUT_MARGIN_LOW) ||
                 code.Equals(PMBus.code.POWER_GOOD_ON) || code.Equals(PMBus.code.POWER_GOOD_OFF) ||
@@ -81,7 +81,7 @@ namespace UniversalPMBusGUI
             {
                 // First guess at the exponent that brings |X| near the 1023 mantissa limit; the
                 // loop raises it until the rounded mantissa fits.
-                short Exponent = (short)Math.Round(Math.Log(X / 1023.0) / Math.Log(2));
+                short Exponent = (short)Math.Round(Math.Log(Math.Abs(X) / 1023.0) / Math.Log(2));
                 short Mantissa = (short)Math.Round(X * Math.Pow(2, -Exponent));
                 while (Mantissa > 1023 || Mantissa < -1023)
                 {

@@ -195,9 +195,9 @@ namespace UniversalPMBusGUI.Bootloader
             catch (Exception ex)
             {
                 Program.ShowException(ex);
-                // This path reports the exception and then returns true. A false result comes only
-                // from an empty or null key string.
-                return true;
+                // This path reports the exception and then returns false, as an empty or null key
+                // string does.
+                return false;
             }
             return false;
 
@@ -605,10 +605,8 @@ namespace UniversalPMBusGUI.Bootloader
             try
             {
                 if (Configurations.IsBlockReadEnabled) Length = 1;
-                // The loop covers Length - 1 items whatever the offset. With block mode on, the
-                // prefix is skipped and all 16 data bytes print; with it off, the last byte is
-                // left out.
-                for (int i = 0; i < (ByteArr.Length - 1); i++)
+                // The loop skips the block-mode prefix, so all the data bytes print in both modes.
+                for (int i = 0; i < (ByteArr.Length - Length); i++)
                 {
                     HexData = HexData + ByteArr[i + Length].ToString("X").PadLeft(2, '0');
                     if (i < (ByteArr.Length - Length - 1)) HexData = HexData + ",";

@@ -103,8 +103,11 @@ namespace UniversalPMBusGUI.Bootloader
                 else if ((SfileLine_RecordType == 0 || SfileLine_RecordType == 5 || 
                         SfileLine_RecordType == 7 || SfileLine_RecordType == 8 || SfileLine_RecordType == 9))
                 {
-                    // Any non-data record type is reported as an error and stops the extraction in
-                    // the caller.
+                    // Header, count and termination records are expected and need no parsing.
+                }
+                else
+                {
+                    // Only an unknown record type is reported as an error.
                     IsRecordFileLineOK = false;
                     MessageBox.Show("Incorrect Record Type detected.\nThe File you loaded might be corrupted.",
                         "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -264,9 +267,8 @@ namespace UniversalPMBusGUI.Bootloader
                   }
                       ctr++;//increment counter
 
-                      // Divides by Lines_Counter - 1, so a single-line file gives infinity and the
-                      // cast gives an undefined int.
-                      double pctInc = ctr / (Lines_Counter - 1d) * 100;
+                      // The counter runs from 2 to Lines_Counter + 1, so the last line gives 100.
+                      double pctInc = ctr / (Lines_Counter + 1d) * 100;
                       progressValue = (int)pctInc;
                       BckGndWorker.ReportProgress(progressValue);
                   }

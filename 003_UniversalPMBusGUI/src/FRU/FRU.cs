@@ -172,7 +172,7 @@ namespace UniversalPMBusGUI.FRU
         }
 
         /// <summary>
-        /// A fixed-position number of 1 or 2 bytes, read from Offset into Data.
+        /// A fixed-position number of 1 to 3 bytes, read from Offset into Data.
         /// </summary>
         public class NumberField
         {
@@ -230,9 +230,9 @@ namespace UniversalPMBusGUI.FRU
                 {
                     return this.bytes;
                 }
-                // Copies Length bytes starting at Offset. Two bytes are read least significant
-                // first: bytes 0x2C, 0x01 give 300. Any other width leaves Data unchanged. The
-                // Bytes getter returns a field that this setter does not assign.
+                // Copies Length bytes starting at Offset. Two or three bytes are read least
+                // significant first: bytes 0x2C, 0x01 give 300. Any other width leaves Data
+                // unchanged. The Bytes getter returns a field that this setter does not assign.
                 set
                 {
                     byte[] tmp_buffer = new byte[this.Length];
@@ -245,6 +245,8 @@ namespace UniversalPMBusGUI.FRU
                         this.Data = BitConverter.ToUInt16(tmp_buffer, 0);
                     else if (tmp_buffer.Length == 1)
                         this.Data = tmp_buffer[0];
+                    else if (tmp_buffer.Length == 3)
+                        this.Data = (UInt32)(tmp_buffer[0] | tmp_buffer[1] << 8 | tmp_buffer[2] << 16);
                 }
             }
 
@@ -522,8 +524,7 @@ namespace UniversalPMBusGUI.FRU
                 NumberField checksum;
 
                 /// <summary>
-                /// Values of the chassis type byte. 0x11 has no name, so casting it gives an
-                /// unnamed value.
+                /// Values of the chassis type byte.
                 /// </summary>
                 public enum type : byte
                 {
@@ -543,7 +544,8 @@ namespace UniversalPMBusGUI.FRU
                     sub_notebook = 0x0E,
                     space_saving = 0x0F,
                     lunch_box = 0x10,
-                    main_server_chassis = 0x12,
+                    main_server_chassis = 0x11,
+                    expansion_chassis = 0x12,
                     sub_chasis = 0x13,
                     bus_expansion = 0x14,
                     peripheral_chassis = 0x15,
@@ -1000,10 +1002,10 @@ namespace UniversalPMBusGUI.FRU
                         this.PeakVA = new NumberField("Peak VA", "VA", (byte)(this.Offset + 7), 2);
                         this.InrushCurrent = new NumberField("Inrush Current", "A", (byte)(this.Offset + 9), 1);
                         this.InrushInterval = new NumberField("Inrush Interval", "msec", (byte)(this.Offset + 10), 1);
-                        this.LowEndInputVoltageRange1 = new NumberField("Low End Input Voltage Range 1", "V", (byte)(this.Offset + 11), 2);
-                        this.HighEndInputVoltageRange1 = new NumberField("High End Input Voltage Range 1", "V", (byte)(this.Offset + 13), 2);
-                        this.LowEndInputVoltageRange2 = new NumberField("Low End Input Voltage Range 2", "V", (byte)(this.Offset + 15), 2);
-                        this.HighEndInputVoltageRange2 = new NumberField("High End Input Voltage Range 2", "V", (byte)(this.Offset + 17), 2);
+                        this.LowEndInputVoltageRange1 = new NumberField("Low End Input Voltage Range 1", "10 mV", (byte)(this.Offset + 11), 2);
+                        this.HighEndInputVoltageRange1 = new NumberField("High End Input Voltage Range 1", "10 mV", (byte)(this.Offset + 13), 2);
+                        this.LowEndInputVoltageRange2 = new NumberField("Low End Input Voltage Range 2", "10 mV", (byte)(this.Offset + 15), 2);
+                        this.HighEndInputVoltageRange2 = new NumberField("High End Input Voltage Range 2", "10 mV", (byte)(this.Offset + 17), 2);
                         this.LowEndInputFrequencyRange = new NumberField("Low End Input Frequency Range", "Hz", (byte)(this.Offset + 19), 1);
                         this.HighEndInputFrequencyRange = new NumberField("High End Input Frequency Range", "Hz", (byte)(this.Offset + 20), 1);
                         this.ACDroopTolerance = new NumberField("AC Droop Out Tolerance", "msec", (byte)(this.Offset + 21), 1);
@@ -1019,12 +1021,12 @@ namespace UniversalPMBusGUI.FRU
                         // result stays in bits 12 to 15, so one unit reads as 0x1000.
                         this.HoldupTime = new BinaryFlag("Peak Wattage Holdup Time", "sec", (byte)(this.Offset + 23), 2, 12, 15);
                         this.PeakCapacity = new BinaryFlag("Peak Wattage Capacity", "Watts", (byte)(this.Offset + 23), 2, 0, 11);
-                        // Voltage1 and Voltage2 split byte Offset + 23 into its high and low
+                        // Voltage1 and Voltage2 split byte Offset + 25 into its high and low
                         // nibbles. Voltage1 keeps its position, so its values are multiples of 16.
-                        this.Voltage1 = new BinaryFlag("Combined Wattage Voltage 1", "Watts", (byte)(this.Offset + 23), 1, 4, 7);
-                        this.Voltage2 = new BinaryFlag("Combined Wattage Voltage 2", "Watts", (byte)(this.Offset + 23), 1, 0, 3);
-                        this.TotalCombinedWattage = new NumberField("Total Combined Wattage", "Watts", (byte)(this.Offset + 24), 2);
-                        this.LowerThreshold = new NumberField("Predictive Fail Tachometer Lower Treshold", "RPS", (byte)(this.Offset + 26), 1);
+                        this.Voltage1 = new BinaryFlag("Combined Wattage Voltage 1", (byte)(this.Offset + 25), 1, 4, 7);
+                        this.Voltage2 = new BinaryFlag("Combined Wattage Voltage 2", (byte)(this.Offset + 25), 1, 0, 3);
+                        this.TotalCombinedWattage = new NumberField("Total Combined Wattage", "Watts", (byte)(this.Offset + 26), 2);
+                        this.LowerThreshold = new NumberField("Predictive Fail Tachometer Lower Treshold", "RPS", (byte)(this.Offset + 28), 1);
                     }
 
                     public BinaryFlag OverAllCapacity
@@ -1248,6 +1250,7 @@ namespace UniversalPMBusGUI.FRU
                             HighEndInputFrequencyRange = { Bytes = buffer },
                             ACDroopTolerance = { Bytes = buffer },
                             TachoPulsePerRotation = { Bytes = buffer },
+                            PredictiveFailSignal = { Bytes = buffer },
                             HotSwapSupport = { Bytes = buffer },
                             AutoSwitch = { Bytes = buffer },
                             PFCSupport = { Bytes = buffer },
@@ -1280,16 +1283,16 @@ namespace UniversalPMBusGUI.FRU
                     public DCOutput(byte offset)
                         : base("DC Output Info", offset)
                     {
-                        // Standby is bit 7 and reads 0x80 when set; the output number is in bits 4
-                        // to 6.
+                        // Standby is bit 7 and reads 0x80 when set; the output number is in bits 0
+                        // to 3.
                         this.Standby = new BinaryFlag("Standby", (byte)(this.Offset + 5), 1, 7, 7);
-                        this.OutputNumber = new BinaryFlag("Output Number", (byte)(this.Offset + 5), 1, 4, 6);
-                        this.NominalVoltage = new NumberField("Nominal Voltage", "V", (byte)(this.Offset + 6), 2);
-                        this.MaxNegVoltageDeviation = new NumberField("Maximum Negative Voltage Deviation", "V", (byte)(this.Offset + 8), 2);
-                        this.MaxPosVoltageDeviation = new NumberField("Maximum Positive Voltage Deviation", "V", (byte)(this.Offset + 10), 2);
-                        this.RippleAndNoise = new NumberField("Ripple And Noise Pk-Pk", "V", (byte)(this.Offset + 12), 2);
-                        this.MinCurrentDraw = new NumberField("Minimum Current Draw", "A", (byte)(this.Offset + 14), 2);
-                        this.MaxCurrentDraw = new NumberField("Maximum Current Draw", "A", (byte)(this.Offset + 16), 2);
+                        this.OutputNumber = new BinaryFlag("Output Number", (byte)(this.Offset + 5), 1, 0, 3);
+                        this.NominalVoltage = new NumberField("Nominal Voltage", "10 mV", (byte)(this.Offset + 6), 2);
+                        this.MaxNegVoltageDeviation = new NumberField("Maximum Negative Voltage Deviation", "10 mV", (byte)(this.Offset + 8), 2);
+                        this.MaxPosVoltageDeviation = new NumberField("Maximum Positive Voltage Deviation", "10 mV", (byte)(this.Offset + 10), 2);
+                        this.RippleAndNoise = new NumberField("Ripple And Noise Pk-Pk", "mV", (byte)(this.Offset + 12), 2);
+                        this.MinCurrentDraw = new NumberField("Minimum Current Draw", "mA", (byte)(this.Offset + 14), 2);
+                        this.MaxCurrentDraw = new NumberField("Maximum Current Draw", "mA", (byte)(this.Offset + 16), 2);
                     }
 
                     public BinaryFlag Standby
@@ -1374,8 +1377,7 @@ namespace UniversalPMBusGUI.FRU
                 }
 
                 /// <summary>
-                /// DC load record. Its layout mirrors DCOutput, except that the output number
-                /// covers bits 4 to 7.
+                /// DC load record. Its layout mirrors DCOutput, without the standby bit.
                 /// </summary>
                 public class DCLoad : Record
                 {
@@ -1390,11 +1392,11 @@ namespace UniversalPMBusGUI.FRU
                     public DCLoad(byte offset)
                         : base("DC Load Info", offset)
                     {
-                        this.OutputNumber = new BinaryFlag("Output Number", (byte)(this.Offset + 5), 1, 4, 7);
-                        this.NominalVoltage = new NumberField("Nominal Voltage", "V", (byte)(this.Offset + 6), 2);
-                        this.MinVoltage = new NumberField("Minimum Voltage", "V", (byte)(this.Offset + 8), 2);
-                        this.MaxVoltage = new NumberField("Maximum Voltage", "V", (byte)(this.Offset + 10), 2);
-                        this.RippleAndNoise = new NumberField("Ripple And Noise", "V", (byte)(this.Offset + 12), 2);
+                        this.OutputNumber = new BinaryFlag("Output Number", (byte)(this.Offset + 5), 1, 0, 3);
+                        this.NominalVoltage = new NumberField("Nominal Voltage", "10 mV", (byte)(this.Offset + 6), 2);
+                        this.MinVoltage = new NumberField("Minimum Voltage", "10 mV", (byte)(this.Offset + 8), 2);
+                        this.MaxVoltage = new NumberField("Maximum Voltage", "10 mV", (byte)(this.Offset + 10), 2);
+                        this.RippleAndNoise = new NumberField("Ripple And Noise", "mV", (byte)(this.Offset + 12), 2);
                         this.MinLoad = new NumberField("Minimum Load", "mA", (byte)(this.Offset + 14), 2);
                         this.MaxLoad = new NumberField("Maximum Load", "mA", (byte)(this.Offset + 16), 2);
                     }
@@ -1608,8 +1610,7 @@ namespace UniversalPMBusGUI.FRU
                 this.BoardInfo.FormatVersion.Bytes = this.Buffer;
                 this.BoardInfo.Length.Bytes = this.Buffer;
                 this.BoardInfo.Language.Bytes = this.Buffer;
-                // This field is 3 bytes wide, and NumberField only converts 1- or 2-byte values,
-                // so its Data keeps its previous value, 0 for a new area.
+                // Three bytes: minutes since 0:00 on 1996-01-01, least significant first.
                 this.BoardInfo.MfgDateTime.Bytes = this.Buffer;
                 // Data starts at Offset + 7, after format, length, language and the 3-byte date;
                 // its type/length byte sits at Offset + 6.
