@@ -6,8 +6,9 @@
  *   + b ...                          continues the previous register line
  *   when AA CC v... set AA CC w...   after a write of exactly v... to AA CC, register AA CC takes w...
  *   fifo AA CC                       that register is a queue: writes append, reads take its front
- * A write stores its data in the listed register; a last byte that is the SMBus PEC over address,
- * command and the bytes before it is checked off and not stored.
+ * A write stores its data in the listed register; a write one byte longer than a plain register
+ * holds, whose last byte is the SMBus PEC over address, command and the bytes before it, has that
+ * PEC checked off and not stored.
  * Results: 0 done, 1 nothing answers at the address, 2 the device has no such register.
  * A read returns the register's bytes, then the SMBus PEC over address, command, address|1 and
  * those bytes, then 0xFF. */
@@ -161,7 +162,7 @@ static unsigned char write_reg(unsigned char address, int cmd, const unsigned ch
         return 1;
     if (!(r = find(addr, cmd)))
         return 2;
-    if (n > 0 && b[n - 1] == pec(addr, cmd, -1, b, n - 1))
+    if (!r->fifo && n == r->len + 1 && b[n - 1] == pec(addr, cmd, -1, b, n - 1))
         n--;
     put(r, b, n, r->fifo);
     for (int i = 0; i < nrules; i++)
