@@ -19,7 +19,7 @@ namespace UniversalPMBusGUI.Tests
         public MainWindowTests()
         {
             // The device library upg.libx lies beside the test assembly.
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(typeof(MainWindowTests).Assembly.Location));
         }
 
         private void UseBus(string text)
