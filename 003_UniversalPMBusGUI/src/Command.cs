@@ -4,27 +4,24 @@ namespace UniversalPMBusGUI
     using System.Text;
 
     /// <summary>
-    /// A PMBus command read by its transaction type into Data.
+    /// A PMBus command read by its transaction type into Data. Page and length are taken as AutoDetect
+    /// gives them; the read takes its length from the transaction type.
     /// </summary>
     public class Command
     {
-        private byte page;
         private byte code;
         private string name;
         private Transaction.type transaction;
         private DataFormat dataFormat;
-        private byte length;
         private bool isPecSupported;
         private byte[] data = new byte[0];
 
         public Command(byte page, byte code, string name, Transaction.type transaction, DataFormat dataFormat, byte length, bool isPecSupported)
         {
-            this.page = page;
             this.code = code;
             this.name = name;
             this.transaction = transaction;
             this.dataFormat = dataFormat;
-            this.length = length;
             this.isPecSupported = isPecSupported;
         }
 
