@@ -86,6 +86,19 @@ namespace UniversalPMBusGUI.Tests
         }
 
         [Fact]
+        public void Decode_RecordEndingAtTheLastByte()
+        {
+            // An OEM record fills bytes 8 to 237, so the DC load record's Maximum Load is bytes 254 and 255.
+            var h = new List<byte> { 0x01, 0, 0, 0, 0, 1, 0 };
+            h.Add(Zero(h));
+            byte[] dcl = Record(0x02, 0x80, 0x02, 0xB0, 0x04, 0x74, 0x04, 0xEC, 0x04, 120, 0, 0, 0, 0x34, 0x12);
+            var fru = new FRU.FRU { Buffer = h.Concat(Record(0xC0, 0, new byte[225])).Concat(dcl).ToArray() };
+            fru.Decode();
+
+            Assert.Equal(0x1234u, Assert.IsType<MR.DCLoad>(MR.Records[1]).MaxLoad.Data);
+        }
+
+        [Fact]
         public void ReadAndWrite_StandInEeprom()
         {
             byte[] image = Image("CH-SN");

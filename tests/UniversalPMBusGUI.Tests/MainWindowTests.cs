@@ -68,6 +68,32 @@ namespace UniversalPMBusGUI.Tests
         }
 
         [Fact]
+        public void AdapterChoiceIsKeptInTheSettingsOfTheFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Directory.SetCurrentDirectory(folder);
+            int adapter = Communication.SelectedAdapter;
+            try
+            {
+                using (MainForm form = new MainForm())
+                    ((ToolStripMenuItem)form.MainMenuStrip.Items["adapterMenu"]).DropDownItems["hiSpeedMenuItem"].PerformClick();
+                Assert.True(File.Exists(Path.Combine(folder, MainForm.SettingsFile)));
+                Communication.SelectedAdapter = (int)Adapter.USBAdapter.Type.Standard;
+
+                using (new MainForm())
+                    Assert.Equal((int)Adapter.USBAdapter.Type.Hi_Speed, Communication.SelectedAdapter);
+            }
+            finally
+            {
+                Communication.SelectedAdapter = adapter;
+                Communication.CanThrowCommunicationException = false;
+                Directory.SetCurrentDirectory(directory);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void EnterCommitsTheEditedCell()
         {
             using (DebugForm form = new DebugForm())

@@ -236,9 +236,7 @@ namespace UniversalPMBusGUI.FRU
                 set
                 {
                     byte[] tmp_buffer = new byte[this.Length];
-                    // i is a byte, so Offset + Length must stay at or below 256 for the loop to
-                    // end.
-                    for (byte i = this.Offset, j = 0; i <= this.Offset + (Length - 1); i++, j++)
+                    for (int i = this.Offset, j = 0; i <= this.Offset + (Length - 1); i++, j++)
                         tmp_buffer[j] = value[i];
 
                     if (tmp_buffer.Length == 2)
@@ -311,7 +309,7 @@ namespace UniversalPMBusGUI.FRU
                 set
                 {
                     this.byteList = new List<byte>();
-                    byte i;
+                    int i;
                     byte j = 0;
                     // Keeps the raw bytes so the getter can hand back a copy.
                     for (i = this.Offset; i <= this.Offset + (Length - 1); i++, j++)
