@@ -618,7 +618,7 @@ namespace UniversalPMBusGUI
             byte[] combinedBytesForWrite = new byte[nBytesForWrite];
 
             combinedBytesForWrite[0] = commandCode;
-            combinedBytesForWrite[1] = 2;
+            combinedBytesForWrite[1] = (byte)wdata.Length;
             if ((wdata.Length != 0) | (wdata != null))
             {
                 foreach (byte bd in wdata)
@@ -768,9 +768,10 @@ namespace UniversalPMBusGUI
 
         public static void Reset()
         {
-            if (MPUReset() != 0)
+            Error = MPUReset();
+            if (Error != 0)
             {
-                CommunicationException FailToReset = new CommunicationException(Error);
+                throw new CommunicationException(Error);
             }
         }
 
@@ -815,8 +816,8 @@ namespace UniversalPMBusGUI
                 CommunicationException.SetError(Error);
             }
 
-            //Check if PEC is supported AND pec is in expected range.
-            if (isPecSupported)
+            //Check if PEC is supported AND pec is in expected range, on a transfer that succeeded.
+            if (isPecSupported && Error == 0)
             {
                 byte crc = CRC8.GetCRCForReadData(address, command, recieveBytes);
 
@@ -985,7 +986,7 @@ namespace UniversalPMBusGUI
                 CommunicationException.SetError(Error);
             }
 
-            if (isPecSupported)
+            if (isPecSupported && Error == 0)
             {
                 byte crc = CRC8.GetCRCForReadData(address, command, recieveBytes);
 
@@ -1055,7 +1056,7 @@ namespace UniversalPMBusGUI
                 CommunicationException.SetError(Error);
             }
 
-            if (isPecSupported)
+            if (isPecSupported && Error == 0)
             {
                 byte crc = CRC8.GetCRCForReadData(address, command, recieveBytes);
 

@@ -148,8 +148,8 @@ namespace UniversalPMBusGUI
                 byte[] returnedArray;
                 byte[] bytes = new byte[2];
                 returnedArray = bytes;
-                // The same formula forward; the cast to int drops the fraction toward zero.
-                int TempInt = (int)(((coeff.M * x) + coeff.B) * Math.Pow(10, coeff.R));
+                // The same formula forward, rounded to the nearest count.
+                int TempInt = (int)Math.Round(((coeff.M * x) + coeff.B) * Math.Pow(10, coeff.R));
                 // Only values above the signed 16-bit maximum throw; negative results are stored
                 // as their two's-complement low 16 bits.
                 if (TempInt > 0x7FFF)

@@ -89,6 +89,11 @@ namespace UniversalPMBusGUI.Tests
             Assert.Single(Communication.ErrorLogListItem);
             Assert.Equal("MFR_MODEL", Communication.ErrorLogListItem[0].SubItems[1].Text);
             Assert.Equal(e.Message, Communication.ErrorLogListItem[0].SubItems[3].Text);
+
+            // An adapter reset that fails (here, no bus file) throws.
+            Environment.SetEnvironmentVariable("AIL_BUS_FILE", Path.Combine(Temp, "none.txt"));
+            Assert.Throws<CommunicationException>(() => Communication.Reset());
+            Assert.Equal(1, Communication.Error);
         }
 
         [Fact]

@@ -23,7 +23,10 @@ namespace UniversalPMBusGUI.Tests
             a.Delete();
             XDbBase.CloseDb();
             XDbBase.OpenDb("names.xml");
-            Assert.Equal("b", Assert.Single(XDbBase.Search<AdvanceDatabaseDefaultName>(x => true)).defaultName);
+            AdvanceDatabaseDefaultName b = Assert.Single(XDbBase.Search<AdvanceDatabaseDefaultName>(x => true));
+            Assert.Equal("b", b.defaultName);
+            b.Delete();
+            Assert.True(XDbBase.DbIsEmpty);
         }
 
         [Theory]
@@ -31,11 +34,12 @@ namespace UniversalPMBusGUI.Tests
         [InlineData("LINEAR", -0.5, 0x00, 0xB6)]
         [InlineData("LINEAR", -10.5, 0x60, 0xD5)]
         [InlineData("LINEAR_VOUT", 12.0, 0x00, 0x18)]
-        [InlineData("DIRECT", 12.3, 0xF6, 0x00)]
+        [InlineData("DIRECT", 12.3, 0x9C, 0x09)]
+        [InlineData("DIRECT", 0.29, 0x3A, 0x00)]
         public void DataFormatConversionBothWays(string mode, double x, byte lo, byte hi)
         {
             DataFormat format = mode == "LINEAR" ? new Linear()
-                : mode == "DIRECT" ? new Direct(DataFormat.DIRECT, new Coefficients(2, 0, 1), new Coefficients(2, 0, 1))
+                : mode == "DIRECT" ? new Direct(DataFormat.DIRECT, new Coefficients(2, 0, 2), new Coefficients(2, 0, 2))
                 : (DataFormat)new LinearVout { Exponent = -9 };
             Assert.Equal(new byte[] { lo, hi }, DataFormatConversion.Convert(x, format));
             Assert.Equal(x, DataFormatConversion.Convert(new byte[] { lo, hi }, format), 9);

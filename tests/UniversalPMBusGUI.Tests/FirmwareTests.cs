@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using UniversalPMBusGUI.Bootloader;
 using Xunit;
 
@@ -53,6 +55,26 @@ namespace UniversalPMBusGUI.Tests
             return "S" + type + Hex(b) + (~b.Sum() & 0xFF).ToString("X2") + "\r\n";
         }
 
+        // Runs a job that shows message boxes, closing each one; gives their captions.
+        static string[] ClosingMessageBoxes(Action job)
+        {
+            var shown = new List<string>();
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        shown.Add(box.Text);
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                job();
+            }
+            return shown.ToArray();
+        }
+
         static int LineSum(string line, int from)
         {
             return Enumerable.Range(0, (line.Length - from) / 2).Sum(i => Convert.ToInt32(line.Substring(from + i * 2, 2), 16)) & 0xFF;
@@ -64,10 +86,22 @@ namespace UniversalPMBusGUI.Tests
             var worker = Worker();
             int progress = 0;
             var blocks = new[] { 0, 8, 16, 24 };
-            string hex = HexRecord(4, 0, new[] { 0 }) + string.Concat(blocks.Select(a => HexRecord(0, a * 2, Image.Skip(a).Take(8).ToArray()))) + HexRecord(1, 0, new int[0]);
-            var hexImage = new HexFile_Extractor().ExtractBootloaderFile(ref worker, Temp("a.hex", hex), End, ref progress);
-            Assert.Equal(Image, hexImage.Cast<int>());
+            // A blank CRLF line, a record running past End, and a record above 64 KB after an
+            // extended linear address record.
+            string hex = HexRecord(4, 0, new[] { 0 }) + string.Concat(blocks.Select(a => HexRecord(0, a * 2, Image.Skip(a).Take(8).ToArray()) + "\r\n"))
+                + HexRecord(0, 0x38, Image.Skip(0x1C).Concat(new[] { 1, 2, 3, 4 }).ToArray())
+                + HexRecord(4, 0, new[] { 1 }) + HexRecord(0, 0, new[] { 0xBAD0, 0xBAD1 }) + HexRecord(1, 0, new int[0]);
+            ArrayList hexImage = null;
+            Assert.Empty(ClosingMessageBoxes(() => hexImage = new HexFile_Extractor().ExtractBootloaderFile(ref worker, Temp("a.hex", hex), End, ref progress)));
+            Assert.Equal(Image, hexImage.Cast<int>().Take(End + 1));
             Assert.Equal(100, progress);
+
+            // A corrupted data byte fails the record's checksum: the load stops there, with an error
+            // message rather than an exception.
+            string good = HexRecord(0, 16, Image.Skip(8).Take(8).ToArray());
+            string bad = HexRecord(0, 0, Image.Take(8).ToArray()) + good.Substring(0, 9) + (good[9] == '0' ? '1' : '0') + good.Substring(10);
+            Assert.Equal("Error", Assert.Single(ClosingMessageBoxes(() => hexImage = new HexFile_Extractor().ExtractBootloaderFile(ref worker, Temp("bad.hex", bad), End, ref progress))));
+            Assert.Equal(Image.Take(8).Concat(Enumerable.Repeat(0xFFFF, 8)), hexImage.Cast<int>().Take(16));
 
             // S-record words are low byte first, at word addresses; S0, S5 and S9 carry no data.
             var srec = new SRecord_Extractor();
@@ -145,6 +179,41 @@ namespace UniversalPMBusGUI.Tests
             finally
             {
                 Communication.CanThrowCommunicationException = canThrow;
+                Environment.SetEnvironmentVariable("AIL_BUS_FILE", busFile);
+                Communication.MPUReset();
+            }
+        }
+
+        [Fact]
+        public void ReadMemoryDropsThePecAndReportsAFailedRead()
+        {
+            // One block waits in the flash data queue: its count byte, then 8 words high byte first.
+            string bus = Temp("bus.txt", "B6 F5 10 " + string.Join(" ", Image.Take(8).Select(w => (w >> 8).ToString("X2") + " " + (w & 0xFF).ToString("X2"))) + "\nfifo B6 F5\n");
+            string busFile = Environment.GetEnvironmentVariable("AIL_BUS_FILE");
+            Environment.SetEnvironmentVariable("AIL_BUS_FILE", bus);
+            Communication.MPUReset();
+            try
+            {
+                FirmwareUpdate.Configurations = new BootloaderConfigSetup { EndAddress = 7, IsBlockReadEnabled = true, IsPECEnabled = true, FlashData = 0xF5 };
+                FirmwareUpdate.DeviceAddress = 0xB6;
+                var worker = Worker();
+                int address = 0, progress = 0;
+                byte[] block = null;
+                bool ok = false;
+                ArrayList read;
+                FirmwareUpdate.ExecuteReadMemory(ref worker, out read, ref address, ref progress, ref block, ref ok);
+                Assert.True(ok);
+                Assert.Equal(Image.Take(8), read.Cast<int>().Take(8));
+
+                // Nothing answers at 0xB0: every retry fails, and so does the read.
+                FirmwareUpdate.Configurations.IsPECEnabled = false;
+                FirmwareUpdate.DeviceAddress = 0xB0;
+                address = 0;
+                FirmwareUpdate.ExecuteReadMemory(ref worker, out read, ref address, ref progress, ref block, ref ok);
+                Assert.False(ok);
+            }
+            finally
+            {
                 Environment.SetEnvironmentVariable("AIL_BUS_FILE", busFile);
                 Communication.MPUReset();
             }

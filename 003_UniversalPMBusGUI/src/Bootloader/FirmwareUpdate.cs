@@ -141,9 +141,8 @@ namespace UniversalPMBusGUI.Bootloader
                 WriteBlockAddress = WriteBlockAddress + 8;
                 progressValue = (int)(Convert.ToDouble(readCount++) / totalReadCount * 100);
 
-                // This flag is set to true after every block no matter what the read returned, so
-                // this loop ends only on the address condition.
-                UpdateSuccessFul = true;
+                // A block whose read failed on every retry ends the loop and reports the failure.
+                UpdateSuccessFul = Communication.Error == 0;
 
             } while (!(WriteBlockAddress >= EndAddress || UpdateSuccessFul == false));
 
@@ -189,7 +188,7 @@ namespace UniversalPMBusGUI.Bootloader
 
                     System.Console.WriteLine(Communication.Error.ToString());
 
-                    return true;
+                    return Communication.Error == 0;
                 }
             }
             catch (Exception ex)
@@ -317,8 +316,9 @@ namespace UniversalPMBusGUI.Bootloader
             bool Enable = Configurations.IsBlockReadEnabled;
             byte Address = IsSCFSupported ? DeviceAddressInISPMode : DeviceAddress;
             Byte[] ReadByteArray = new Byte[len];
-            // Block mode reads one extra byte, the count prefix, and strips it afterwards, so
-            // callers always see 15 or 16 data bytes.
+            // BlockRead reads len + 1 bytes, plus the PEC when enabled: in block mode the count
+            // prefix and 16 data bytes, otherwise 16 data bytes. The PEC and the prefix are
+            // stripped afterwards, so callers always see 16 data bytes.
             if (Enable == true)
                 len = 16;
             Communication.CommandNameStorage = "READ_16BYTES_DATA";
@@ -331,6 +331,8 @@ namespace UniversalPMBusGUI.Bootloader
 
             while (Communication.Error != 0 && loopCount < 10);
 
+            if (Configurations.IsPECEnabled)
+                Array.Resize(ref ReadByteArray, ReadByteArray.Length - 1);
             if (Enable == true)
             {
                 var tempByteArray = RemoveReadByteCount(ReadByteArray);

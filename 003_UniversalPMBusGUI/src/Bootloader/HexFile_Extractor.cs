@@ -21,6 +21,9 @@ namespace UniversalPMBusGUI.Bootloader
         public const byte EXTENDED_LINEAR_ADDRESS_RECORD = 0x04; //Extended Linear Address Record: The data field contains the upper 16 bits of the 32 bit address.
         public const byte START_LINEAR_ADDRESS_RECORD = 0x05; // Start Linear Address Record: The data field contains the 32-bit value loaded into the EIP register of the 80386 and higher CPU.
 
+        //Upper 16 bits of the byte address, from the last EXTENDED_LINEAR_ADDRESS_RECORD
+        private int UpperLinearAddress = 0;
+
         /// <summary>
         /// Get the Number of lines (Records) in the input HEX file string
         /// </summary>
@@ -56,6 +59,7 @@ namespace UniversalPMBusGUI.Bootloader
             
             //Reset ProgressBar value
             progressValue = 0;
+            UpperLinearAddress = 0;
 
             //Note: lenth of hexfilearray can be grater than OPCode
             for (int i = 0; i < OPCODE_Lenght + 1; i++)
@@ -122,11 +126,11 @@ namespace UniversalPMBusGUI.Bootloader
                                 {
                                     // The list holds OPCODE_Lenght + 1 words, so an index equal to
                                     // OPCODE_Lenght is still in range. A record that runs past the
-                                    // end makes RemoveRange throw, and the catch below handles it.
+                                    // end removes only the words up to the end, and lengthens the list.
                                     if (StartAddress <= OPCODE_Lenght)
                                     {
                                         //Remove old data from list (Because this data came in a DATA_RECORD)
-                                        OPCODEs_ArrayList.RemoveRange(StartAddress, NumberOfLinesAddedToArray);
+                                        OPCODEs_ArrayList.RemoveRange(StartAddress, Math.Min(NumberOfLinesAddedToArray, OPCODEs_ArrayList.Count - StartAddress));
 
                                         //insert new data to OPCODE ArrayList
                                         OPCODEs_ArrayList.InsertRange(StartAddress, DataArray);
@@ -180,23 +184,23 @@ namespace UniversalPMBusGUI.Bootloader
         /// <returns>Return of sucess or faliur</returns>
         public bool ExtractDataFromLine(string Hexfile_Line, out Int32 StartAddress, out int[] DataArray, out byte Checksum, out byte HexFileData_Lenght, out Boolean IsHexFileLineOK)
         {
-            // Only an unknown record type clears this; a non-data record that is expected returns
-            // false with the flag still true.
+            // Only an unknown record type or a bad checksum clears this; a non-data record that is
+            // expected returns false with the flag still true.
             IsHexFileLineOK = true;
 
             //Remove CR character
             Hexfile_Line = Regex.Replace(Hexfile_Line, @"\r", "");
             
             //Check the begining character is a colon... All the lines in Hex file should begin with colon (:)
-            if (Hexfile_Line[0] == ':')
+            if (Hexfile_Line.Length > 0 && Hexfile_Line[0] == ':')
             {
                 //RecordType = 0 means a DATA_RECORD type which contains data and 16-bit address
                 //Only data with this record Type is need, olny such records are parsed
 
                 //Get the record type
                 int RecordType = int.Parse(Hexfile_Line.Substring(7, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-                // Only record type 00 carries opcodes. Types 01 to 05 and 07 to 09 are accepted
-                // without parsing, and any other type is treated as a bad file.
+                // Only record type 00 carries opcodes. Types 01 to 05 and 07 to 09 are accepted,
+                // 04 for its upper address only, and any other type is treated as a bad file.
                 if (RecordType == DATA_RECORD)
                 {
                     // The byte count field is halved into a count of 16-bit words, so 0x10 (16
@@ -206,13 +210,24 @@ namespace UniversalPMBusGUI.Bootloader
 
                     int datatype = 2;
                     //Convert start address to meximum line number (2 bytes line)
-                    StartAddress = (int.Parse(Hexfile_Line.Substring(3, datatype * 2), System.Globalization.NumberStyles.AllowHexSpecifier)) / 2;
+                    StartAddress = (UpperLinearAddress + int.Parse(Hexfile_Line.Substring(3, datatype * 2), System.Globalization.NumberStyles.AllowHexSpecifier)) / 2;
 
                     //Get data only
                     String DataPart = Hexfile_Line.Substring(9);
 
                     //Calculate and get check Sum: The last 2 bytes
                     Checksum = byte.Parse(DataPart.Substring(DataPart.Length - 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+
+                    //All the bytes of the record, checksum included, sum to zero
+                    int Sum = 0;
+                    for (int i = 1; i + 1 < Hexfile_Line.Length; i += 2)
+                        Sum += int.Parse(Hexfile_Line.Substring(i, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+                    if ((Sum & 0xFF) != 0)
+                    {
+                        IsHexFileLineOK = false;
+                        MessageBox.Show("Incorrect Checksum detected.\nThe File you loaded might be corrupted.", "Error",
+                            MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
 
                     //Create an array to store the real data and addresses
                     DataArray = new int[Convert.ToInt16(HexFileData_Lenght)];
@@ -237,6 +252,8 @@ namespace UniversalPMBusGUI.Bootloader
                     //END_OF_FILE_RECORD: Must occur exactly once per file in the last line of the file.
                     //Extended Segment / Linear Address Record: used to specifies the upper 8 / 16 bits of the 24 / 32 bit starting address for subsequent HEX Records until next starting address record is encountered. 
                     //Start Segment / Linear Address Record: For 80x86 processors: the intel 16 / 32 bit EIP register, specifies the initial content of the CS:IP registers.
+                    if (RecordType == EXTENDED_LINEAR_ADDRESS_RECORD)
+                        UpperLinearAddress = int.Parse(Hexfile_Line.Substring(9, 4), System.Globalization.NumberStyles.AllowHexSpecifier) << 16;
                 }
                 else
                 {
@@ -336,8 +353,8 @@ namespace UniversalPMBusGUI.Bootloader
             //Reset progress bar value
             progressValue = 0;
 
-            // With EndAddress not above StartAddress, no record is written and an empty file is
-            // produced.
+            // With EndAddress not above StartAddress, no data record is written and the file holds
+            // only the end-of-file record.
             while (CurrentAddress < EndAddress)
             {
                // Words remaining after CurrentAddress, not counting EndAddress itself.
@@ -357,7 +374,7 @@ namespace UniversalPMBusGUI.Bootloader
                     HexRecords += generateHexFileLine(AllDataList.GetRange(CurrentAddress, RecordCount + 1), CurrentAddress) + "\r\n";
                 }
                 //Progress bar increment value calculation
-                double temp1 = LoopCount / (double)ValueStep * 100;
+                double temp1 = LoopCount / Math.Max(1d, ValueStep) * 100;
                 progressValue = (int)temp1;
                 worker.ReportProgress(progressValue);
 
@@ -368,8 +385,8 @@ namespace UniversalPMBusGUI.Bootloader
                 // A one-millisecond pause is taken after each record, between progress reports.
                 System.Threading.Thread.Sleep(1);
             }
-            //Write records to the file
-            sw.Write(HexRecords);
+            //Write records to the file, then the END_OF_FILE_RECORD
+            sw.Write(HexRecords + ":00000001FF\r\n");
             sw.Close();
         }
     }

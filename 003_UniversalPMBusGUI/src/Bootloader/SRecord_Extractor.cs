@@ -132,14 +132,14 @@ namespace UniversalPMBusGUI.Bootloader
           // high byte last, with the tail byte between them after one untouched byte.
           string tempHighLevel = checkSum.ToString("X").PadLeft(4,'0');
           string tempLowLevel = tailByte.ToString("X").PadLeft(2, '0');
-          // Offset of the second-to-last data word in an S3 line: 12 characters cover "S3", the
+          // Offset of the word before endAddress in an S3 line: 12 characters cover "S3", the
           // count byte and the four address bytes, and each word takes 4 characters. For example,
-          // wordCount 8 gives 12 + 6*4 = 36.
-          int offset = 12 + ((wordCount - 2) * 4);
+          // endAddress 7 on a line starting at 0 gives 12 + 6*4 = 36.
+          int offset = 12 + ((endAddress - 1 - startAddress) * 4);
           // The result keeps the line's original length, so the byte count field stays valid; the
           // last two characters are the old line checksum and are replaced below.
           tempString = SRecordline.Substring(0, offset) + tempHighLevel.Substring(2, 2) + SRecordline.Substring(offset + 2, 2) + tempLowLevel + tempHighLevel.Substring(0, 2) + 
-                                                                                                            SRecordline.Substring(SRecordline.Length - 2, 2);
+                                                                                                            SRecordline.Substring(offset + 8);
 
             // The line checksum is recomputed over the patched bytes, otherwise the record would
             // fail its own check.
@@ -256,8 +256,8 @@ namespace UniversalPMBusGUI.Bootloader
                                   {
                                       // Replacing the range in place keeps the list length
                                       // unchanged, so later addresses still map to the same
-                                      // indexes.
-                                      MainDataArray.RemoveRange(Start_Address, (int)sFileLineBytes);
+                                      // indexes; only the words up to the end are removed.
+                                      MainDataArray.RemoveRange(Start_Address, Math.Min((int)sFileLineBytes, MainDataArray.Count - Start_Address));
                                       MainDataArray.InsertRange(Start_Address, tmpData);
                                   }
                               }
@@ -305,7 +305,6 @@ namespace UniversalPMBusGUI.Bootloader
                 if (sFileLines > 0)
                 {
                     sInputStreamReader.Close();
-                    TextWriter sOutputStreamWriter = new StreamWriter(targetFileName);
 
                     #region ""
                     
@@ -367,6 +366,7 @@ namespace UniversalPMBusGUI.Bootloader
                     }
                     #endregion
                     
+                    TextWriter sOutputStreamWriter = new StreamWriter(targetFileName);
                     sOutputStreamWriter.Write(S3_Record);
                     sOutputStreamWriter.Close();
                 }

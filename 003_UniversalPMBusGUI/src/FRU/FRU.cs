@@ -165,7 +165,7 @@ namespace UniversalPMBusGUI.FRU
             public enum type : byte
             {
                 binary = 0,
-                bcd = 0b0000_0001,
+                bcd = 0b0100_0000,
                 ascii_6bit = 0b1000_0000,
                 ascii = 0b1100_0000
             }

@@ -168,6 +168,7 @@ namespace UniversalPMBusGUI.XDb
 
             // Go out and remove the current object in the current db
             RemoveCurrentObject(iXDbSerializable.GetType().ToString(), iXDbSerializable);
+            iXDbSerializable.XmlNode = null;
 
             // Saves the XML file out...
             xmlDocument.Save(filePath);                                         // Write out file
@@ -296,9 +297,9 @@ namespace UniversalPMBusGUI.XDb
         {
             get
             {
-                // This reads DocumentElement, so it fails once CloseXDb has cleared the document
-                // or when no database is open.
-                return xmlDocument.DocumentElement.IsEmpty;
+                // No object under any type container. This reads DocumentElement, so it fails once
+                // CloseXDb has cleared the document or when no database is open.
+                return xmlDocument.DocumentElement.SelectSingleNode("*/*") == null;
             }                
         }
 
