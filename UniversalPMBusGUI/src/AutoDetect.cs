@@ -116,15 +116,15 @@ namespace UniversalPMBusGUI {
 
 		public System.Collections.Generic.List<Device> GetCorrectDevices(string autoDetectIDText, byte address) {
 			System.Collections.Generic.List<Device> devs = new System.Collections.Generic.List<Device>();
-			string encript;
+			string decryptedID;
 			foreach (Device d in devices) {
 				if (d.AutoDetectID != "") {
-					encript = UniversalPMBusGUI.Tools.Crypto.Crypt(d.AutoDetectID, "CRYPT_KEY_PLACEHOLDER", false);
+					decryptedID = UniversalPMBusGUI.Tools.Crypto.Crypt(d.AutoDetectID, "CRYPT_KEY_PLACEHOLDER", false);
 					// Matching is by prefix, so each reply may carry trailing bytes; every
 					// matching device gets this address, and the last match sets the shared key.
-					if (autoDetectIDText.StartsWith(encript)) {
+					if (autoDetectIDText.StartsWith(decryptedID)) {
 						d.Address = address;
-						key = encript;
+						key = decryptedID;
 						devs.Add(d);
 					}
 				}

@@ -18,7 +18,7 @@ namespace UniversalPMBusGUI.AccessRights {
 		public const accessCategory BOOTADMIN = accessCategory.BOOTADMIN;
 		public const accessCategory GUIADMIN = accessCategory.GUIADMIN;
 
-		accessCategory pd;
+		accessCategory category;
 
 	
 		public AccessSecurity(accessCategory category){
@@ -39,8 +39,8 @@ namespace UniversalPMBusGUI.AccessRights {
 		}
 
 		public accessCategory Category {
-			get { return this.pd; }
-			set { this.pd = value; }
+			get { return this.category; }
+			set { this.category = value; }
 		}
 
 		/// <summary>

@@ -130,15 +130,15 @@ namespace UniversalPMBusGUI.Bootloader
 
           // The checksum is split into its two hex bytes; the low byte is written first and the
           // high byte last, with the tail byte between them after one untouched byte.
-          string tempHighLevel = checkSum.ToString("X").PadLeft(4,'0');
-          string tempLowLevel = tailByte.ToString("X").PadLeft(2, '0');
+          string checkSumHex = checkSum.ToString("X").PadLeft(4,'0');
+          string tailByteHex = tailByte.ToString("X").PadLeft(2, '0');
           // Offset of the word before endAddress in an S3 line: 12 characters cover "S3", the
           // count byte and the four address bytes, and each word takes 4 characters. For example,
           // endAddress 7 on a line starting at 0 gives 12 + 6*4 = 36.
           int offset = 12 + ((endAddress - 1 - startAddress) * 4);
           // The result keeps the line's original length, so the byte count field stays valid; the
           // last two characters are the old line checksum and are replaced below.
-          tempString = SRecordline.Substring(0, offset) + tempHighLevel.Substring(2, 2) + SRecordline.Substring(offset + 2, 2) + tempLowLevel + tempHighLevel.Substring(0, 2) + 
+          tempString = SRecordline.Substring(0, offset) + checkSumHex.Substring(2, 2) + SRecordline.Substring(offset + 2, 2) + tailByteHex + checkSumHex.Substring(0, 2) + 
                                                                                                             SRecordline.Substring(offset + 8);
 
             // The line checksum is recomputed over the patched bytes, otherwise the record would
@@ -312,8 +312,8 @@ namespace UniversalPMBusGUI.Bootloader
                     // range contains that address is rewritten.
                     int checksumAddr = endAddress;//upper limit for the addr
                     int lowerEndAddress = endAddress - 1;
-                    long mineAddr = 0;
-                    int wordCount = 0;
+                    long lineAddress = 0;
+                    int recordType = 0;
                     int sFileLineBytes = 0;
                     string S3_Record = string.Empty;
                     string tempSRecordLine = string.Empty;
@@ -325,22 +325,20 @@ namespace UniversalPMBusGUI.Bootloader
                         if (Sline != "" && Sline.Length > 1)
                         {
                             tempSRecordLine = Regex.Replace(Sline, "\r", "");
-                            // Despite its name, this holds the record type digit, not a word
-                            // count.
-                            wordCount = Convert.ToInt32(tempSRecordLine.Substring(1, 1));
-                            if (wordCount == 3)//if the S Record Type is 3
+                            recordType = Convert.ToInt32(tempSRecordLine.Substring(1, 1));
+                            if (recordType == 3)//if the S Record Type is 3
                             {
-                                int address_Bytes_Lenght = Convert.ToInt16(AddressLenght(wordCount));//get the address_Bytes_Lenght from the function
-                                mineAddr = Int32.Parse(tempSRecordLine.Substring(4, address_Bytes_Lenght * 2), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                int address_Bytes_Lenght = Convert.ToInt16(AddressLenght(recordType));//get the address_Bytes_Lenght from the function
+                                lineAddress = Int32.Parse(tempSRecordLine.Substring(4, address_Bytes_Lenght * 2), System.Globalization.NumberStyles.AllowHexSpecifier);
                                 //get the start address here.
-                                int tmp1 = int.Parse(tempSRecordLine.Substring(2,2), System.Globalization.NumberStyles.AllowHexSpecifier);
+                                int lineByteCount = int.Parse(tempSRecordLine.Substring(2,2), System.Globalization.NumberStyles.AllowHexSpecifier);
                                 // The number of 16-bit words on the line, found the same way as in
                                 // ExtractDataFromLine.
-                                sFileLineBytes = (tmp1 - address_Bytes_Lenght - 1) / 2;
+                                sFileLineBytes = (lineByteCount - address_Bytes_Lenght - 1) / 2;
                                 //the next issue is determining if this line really contains data from our check sum address.
-                                if ((checksumAddr>=mineAddr)&&(checksumAddr<=(mineAddr+sFileLineBytes-1)))
+                                if ((checksumAddr>=lineAddress)&&(checksumAddr<=(lineAddress+sFileLineBytes-1)))
                                 {
-                                    S3_Record = S3_Record + EmbedChecksumTailToSRecord(tempSRecordLine,(int)mineAddr,endAddress, sFileLineBytes,checkSum,tailByte)+"\r\n";
+                                    S3_Record = S3_Record + EmbedChecksumTailToSRecord(tempSRecordLine,(int)lineAddress,endAddress, sFileLineBytes,checkSum,tailByte)+"\r\n";
                                 }
                                 else
                                 {

@@ -24,11 +24,11 @@ namespace UniversalPMBusGUI.XDb
         public static void OpenDb(string fileName)
         {
             // String Buildup
-            string[] bleh = fileName.Split(new char[] { '\\' });
+            string[] pathParts = fileName.Split(new char[] { '\\' });
             // Only backslash separates path parts here, so "C:\\db\\proj.xml" gives "proj.xml" as
             // the second argument, while a name with no backslash is passed whole as both
             // arguments.
-            XDbState.OpenXDb(fileName, bleh[bleh.Length - 1]);
+            XDbState.OpenXDb(fileName, pathParts[pathParts.Length - 1]);
         }
 
         /// <summary>
@@ -109,10 +109,10 @@ namespace UniversalPMBusGUI.XDb
         {
             // Runs the full search and keeps only the first hit, so cost does not shrink when one
             // match is enough.
-            List<DynamicType> bleh = XDbState.Search<DynamicType>(searchFunction);
-            if (bleh.Count != 0)
+            List<DynamicType> results = XDbState.Search<DynamicType>(searchFunction);
+            if (results.Count != 0)
             {
-                return bleh[0];
+                return results[0];
             }
             // Returns null for reference types when nothing matches, so callers must check before
             // use.
@@ -132,10 +132,10 @@ namespace UniversalPMBusGUI.XDb
         {
             // Which match counts as first depends on the order XDbState returns, so several
             // matches make the result depend on stored order.
-            List<DynamicType> bleh = XDbState.Search<DynamicType>(query);
-            if (bleh.Count != 0)
+            List<DynamicType> results = XDbState.Search<DynamicType>(query);
+            if (results.Count != 0)
             {
-                return bleh[0];
+                return results[0];
             }
             return default(DynamicType);
 
