@@ -287,10 +287,8 @@ namespace Acid_Library
         /// <remarks>Accurate</remarks>
         public ComplexRect Exp(ComplexRect z)
         {
-            double Real, Expo;
-            Expo = System.Math.Exp(z.Real);
-            Real = Expo * System.Math.Cos(z.Imag);
-            return new ComplexRect(Real, Expo * System.Math.Sin(z.Imag));
+            double Expo = System.Math.Exp(z.Real);
+            return new ComplexRect(Expo * System.Math.Cos(z.Imag), Expo * System.Math.Sin(z.Imag));
 
         }
         /// <summary>
@@ -384,7 +382,7 @@ namespace Acid_Library
             // Every '-' is replaced, including the one in an exponent such as "E-06". String
             // concatenation uses the current culture, so the decimal separator can vary between
             // machines.
-            return (z.Real + "j" + z.Imag).ToString().Replace("-", "m");
+            return (z.Real + "j" + z.Imag).Replace("-", "m");
         }
     }
         #endregion

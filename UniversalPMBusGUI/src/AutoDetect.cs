@@ -86,8 +86,8 @@ namespace UniversalPMBusGUI {
 			}
 			return dummy;
 		}
-		private Command model = new Command(0x00, (byte)PMBus.code.MFR_MODEL, ((PMBus.code)PMBus.code.MFR_MODEL).ToString(), Transaction.type.READ_BLOCK, new DataFormat(), 0xFF, true);
-		private Command autoDetectID = new Command(0x00, (byte)PMBus.code.USER_DATA_BF, ((PMBus.code)PMBus.code.USER_DATA_BF).ToString(), Transaction.type.READ_BLOCK, new DataFormat(), 0xFF, true);
+		private Command model = new Command(0x00, (byte)PMBus.code.MFR_MODEL, PMBus.code.MFR_MODEL.ToString(), Transaction.type.READ_BLOCK, new DataFormat(), 0xFF, true);
+		private Command autoDetectID = new Command(0x00, (byte)PMBus.code.USER_DATA_BF, PMBus.code.USER_DATA_BF.ToString(), Transaction.type.READ_BLOCK, new DataFormat(), 0xFF, true);
 		private Command ntsModel = new Command(0x00, (byte)PMBus.code.USER_DATA_CF, "MFR_MODEL_CODE", Transaction.type.READ_BLOCK, new DataFormat(), 0xFF, true);
 		public System.Collections.Generic.List<Device> Scan(byte address) {
 			/* Try to read a common register */ 

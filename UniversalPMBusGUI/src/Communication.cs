@@ -382,7 +382,7 @@ namespace UniversalPMBusGUI
                 if (CanThrowCommunicationException)
                 {
                     // 0xff stands in for the command code because this transfer has none.
-                    throw new CommunicationException(Error, (byte)0xff, CommandNameStorage);
+                    throw new CommunicationException(Error, 0xff, CommandNameStorage);
                 }
             }
             else
@@ -781,8 +781,6 @@ namespace UniversalPMBusGUI
         /// </summary>
         public static byte[] Receive(byte address, byte command, ushort byte_count, bool isPecSupported)
         {
-            byte[] commandByteSend = { command };
-
             if (isPecSupported)
             {
                 // This makes room for the trailing PEC byte after the requested data.
@@ -944,7 +942,7 @@ namespace UniversalPMBusGUI
             //
             //The first byte has the number of bytes to be read back in the message block
             //
-            if (bytes[0] == (byte)0xff)
+            if (bytes[0] == 0xff)
                 return bytes;
 
             // This adds one byte for the leading count, plus one for PEC. For a count of 4 with

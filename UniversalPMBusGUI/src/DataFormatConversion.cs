@@ -54,10 +54,9 @@ namespace UniversalPMBusGUI
                 if (Y_bytes == null)
                     return 0;
 
-                ushort N16_Unsigned = (ushort)Y_bytes[1];
+                ushort N16_Unsigned = Y_bytes[1];
                 N16_Unsigned <<= 8;
-                ushort Temp__ = (ushort)Y_bytes[0];
-                N16_Unsigned |= Temp__;
+                N16_Unsigned |= Y_bytes[0];
                 // Keep the low 11 bits as the two's-complement mantissa; the top 5 bits of the
                 // word hold the exponent.
                 N16_Unsigned &= 0x7FF;
@@ -74,8 +73,7 @@ namespace UniversalPMBusGUI
                 sbyte Exponent = (sbyte)(N5_Unsigned);
                 // Example: bytes {0x10, 0xD3} give mantissa 0x310 = 784 and exponent 0x1A = -6, so
                 // 784 / 64 = 12.25.
-                double returnedDouble = Mantissa * Math.Pow(2, Exponent);
-                return returnedDouble;
+                return Mantissa * Math.Pow(2, Exponent);
             }
             public static byte[] GetBytes(double X)
             {
@@ -95,26 +93,25 @@ namespace UniversalPMBusGUI
                 Exponent <<= 11;
                 short Temp = (short)(Exponent | Mantissa);
 
-                byte[] returnedArray = { (byte)(0xFF & Temp), (byte)(Temp >>= 8) };
+                byte[] returnedArray = { (byte)(0xFF & Temp), (byte)(Temp >> 8) };
                 return returnedArray;
             }
             public static double GetReal(byte[] bytes, sbyte exponent)
             {
-                ushort MSByte = (ushort)bytes[1];
+                ushort MSByte = bytes[1];
                 MSByte <<= 8;
-                ushort LSByte = (ushort)bytes[0];
+                ushort LSByte = bytes[0];
                 // In output-voltage linear mode the whole 16-bit word is a signed mantissa and the
                 // exponent comes from elsewhere.
                 short mantissa = (short)(MSByte | LSByte);
-                double returnedDouble = mantissa * Math.Pow(2, exponent);
-                return returnedDouble;
+                return mantissa * Math.Pow(2, exponent);
             }
             public static byte[] GetBytes(double X, sbyte exponent)
             {
                 // Example: X = 3.3 with exponent -9 gives round(3.3 * 512) = 1690, sent as {0x9A,
                 // 0x06}.
                 int TempVariableToHandleRoundingErrors = (int)Math.Round(X * Math.Pow(2, -exponent));
-                byte[] returnedArray = { (byte)(0xFF & TempVariableToHandleRoundingErrors), (byte)(TempVariableToHandleRoundingErrors = TempVariableToHandleRoundingErrors >> 8) };
+                byte[] returnedArray = { (byte)(0xFF & TempVariableToHandleRoundingErrors), (byte)(TempVariableToHandleRoundingErrors >> 8) };
                 return returnedArray;
             }
             public static byte[] GetBytes(double X, byte exponent)
@@ -124,8 +121,7 @@ namespace UniversalPMBusGUI
                 exponent &= 0x1F;
                 if (exponent >= 0x10)
                     exponent |= 0xF0;
-                sbyte signedExponent = (sbyte)exponent;
-                return GetBytes(X, signedExponent);
+                return GetBytes(X, (sbyte)exponent);
             }
         }
         public static class DirectConversion
@@ -134,20 +130,17 @@ namespace UniversalPMBusGUI
             {
                 if (Y_bytes == null)
                     return 0;
-                ushort Temp = (ushort)Y_bytes[1];
-                Temp <<= 8;
+                ushort MSByte = Y_bytes[1];
+                MSByte <<= 8;
                 ushort LSByte = (ushort)(0xFF & Y_bytes[0]);
-                ushort N16_Unsigned = (ushort)(Temp | LSByte);
+                ushort N16_Unsigned = (ushort)(MSByte | LSByte);
                 short Y = (short)N16_Unsigned;
                 // Inverts Y = (m*X + b) * 10^r, giving X = (Y * 10^-r - b) / m.
-                double returnedDouble = ((Y / (Math.Pow(10, r))) - (double)b) / (double)m;
-                return returnedDouble;
+                return ((Y / (Math.Pow(10, r))) - b) / m;
             }
             public static byte[] GetBytes(double x, Coefficients coeff)
             {
-                byte[] returnedArray;
-                byte[] bytes = new byte[2];
-                returnedArray = bytes;
+                byte[] returnedArray = new byte[2];
                 // The same formula forward, rounded to the nearest count.
                 int TempInt = (int)Math.Round(((coeff.M * x) + coeff.B) * Math.Pow(10, coeff.R));
                 // Only values above the signed 16-bit maximum throw; negative results are stored

@@ -179,8 +179,7 @@ namespace UniversalPMBusGUI.Bootloader
                     // Data, which ends up in the catch below.
                     for (int j = 0; j < Bytes.Length; j++)
                     {
-                        byte b = Bytes[j];
-                        Data[i++] = b;
+                        Data[i++] = Bytes[j];
                     }
 
                     Communication.CommandNameStorage = "ISP_WRITE_COMMAND";
@@ -335,9 +334,7 @@ namespace UniversalPMBusGUI.Bootloader
                 Array.Resize(ref ReadByteArray, ReadByteArray.Length - 1);
             if (Enable == true)
             {
-                var tempByteArray = RemoveReadByteCount(ReadByteArray);
-                ReadByteArray = new Byte[16];
-                ReadByteArray = tempByteArray;
+                ReadByteArray = RemoveReadByteCount(ReadByteArray);
             }
             return ReadByteArray;           
         }
@@ -391,12 +388,10 @@ namespace UniversalPMBusGUI.Bootloader
 
         private static Boolean IsUpdateStatusOk(Byte[] ReadByteArray)
         {
-            int StatusValue1 = 0;
             string hex = string.Empty;
 
             if (Configurations.ISPStatusSize == 1)
             {
-                StatusValue1 = ReadByteArray[0];
                 hex = HexToBitConverter(ReadByteArray[0]);
                 // Index 7 of the 8-character bit string is bit 0.
                 if(hex.Substring(7, 1) == "1")
@@ -405,7 +400,6 @@ namespace UniversalPMBusGUI.Bootloader
             }
             else if (Configurations.ISPStatusSize == 2)
             {
-                StatusValue1 = (ReadByteArray[1] * 255 + ReadByteArray[1]);
                 hex = HexToBitConverter(ReadByteArray[1]) + HexToBitConverter(ReadByteArray[0]);
                 // With a 2-byte status the string is the high byte then the low byte, so index 8
                 // is bit 7 of the low byte.
@@ -441,13 +435,11 @@ namespace UniversalPMBusGUI.Bootloader
 
         public static string ConvertReadStatusToBitStatus(Byte[] ReadByteArray)
         {
-            int binaryStatus1 = 0;
             // Any size other than 1 or 2 returns this 8-zero string unchanged.
             string hex = "00000000";
 
             if (Configurations.ISPStatusSize == 1)
             {
-                binaryStatus1 = ReadByteArray[0];
                 hex = HexToBitConverter(ReadByteArray[0]) + hex;
                 return hex;
             }
@@ -455,7 +447,6 @@ namespace UniversalPMBusGUI.Bootloader
             {
                 if (Configurations.ISPStatusSize == 2)
                 {
-                    binaryStatus1 = (ReadByteArray[1] * 255 + ReadByteArray[1]);
                     hex = HexToBitConverter(ReadByteArray[1]) + HexToBitConverter(ReadByteArray[0]);
                 }
                 return hex;

@@ -106,9 +106,6 @@ namespace UniversalPMBusGUI.Bootloader
                     //Temporary record numbers
                     int tempcount = 1;
 
-                    //Defien a value to calculate progress bar increment steps
-                    double ValueStep = (100 / FilelLinesCount);
-
                     //Extract data from the line
                     foreach (string HEX_line in HEXArrayData_lines)
                     {
@@ -230,7 +227,7 @@ namespace UniversalPMBusGUI.Bootloader
                     }
 
                     //Create an array to store the real data and addresses
-                    DataArray = new int[Convert.ToInt16(HexFileData_Lenght)];
+                    DataArray = new int[HexFileData_Lenght];
 
                     //Get each byte
                     for (int i = 0; i < HexFileData_Lenght; i++)

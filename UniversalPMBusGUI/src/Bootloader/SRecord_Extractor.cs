@@ -77,7 +77,7 @@ namespace UniversalPMBusGUI.Bootloader
                     //line has data 
                     int Sfile_Line_Lenght = int.Parse(Sfile_Line.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
 
-                    int address_Bytes_Lenght = Convert.ToInt16(AddressLenght(SfileLine_RecordType));//get the address_Bytes_Lenght from the function
+                    int address_Bytes_Lenght = AddressLenght(SfileLine_RecordType);//get the address_Bytes_Lenght from the function
                     // The count field includes the address bytes and the checksum byte, and each
                     // data word is two bytes. For example, a count of 0x15 (21) on an S3 line
                     // gives (21 - 4 - 1) / 2 = 8 words.
@@ -89,7 +89,7 @@ namespace UniversalPMBusGUI.Bootloader
                     string Data_File_Line = Sfile_Line.Substring(4 + (address_Bytes_Lenght * 2));//that 2 is the characters that remain to get to checksum ending
                     Checksum = byte.Parse(Data_File_Line.Substring(Data_File_Line.Length - 2), System.Globalization.NumberStyles.AllowHexSpecifier);
 
-                    DataArray = new int[(int)Convert.ToInt16(SFileData_Lenght)];
+                    DataArray = new int[SFileData_Lenght];
                     for (int i = 0; i < (SFileData_Lenght); i++)
                     {
                         // Each word is stored low byte first in the file, so the second byte is
@@ -237,10 +237,6 @@ namespace UniversalPMBusGUI.Bootloader
                   Lines_Counter = GetSrecordNumberOfLines(sReader.ReadToEnd(), out sLines);
 
                   int ctr = 1;
-                  // Integer division: with more than 100 lines this is 0, and a file with no
-                  // newline still yields one line, so the divisor is never zero.
-                  double pctDone = 100/Lines_Counter;//input 100 into this and divide by the number of lines
-
                   foreach (string sLine in sLines)
                   {
                       if (sLine != null && sLine != " " && sLine != "")
@@ -257,7 +253,7 @@ namespace UniversalPMBusGUI.Bootloader
                                       // Replacing the range in place keeps the list length
                                       // unchanged, so later addresses still map to the same
                                       // indexes; only the words up to the end are removed.
-                                      MainDataArray.RemoveRange(Start_Address, Math.Min((int)sFileLineBytes, MainDataArray.Count - Start_Address));
+                                      MainDataArray.RemoveRange(Start_Address, Math.Min(sFileLineBytes, MainDataArray.Count - Start_Address));
                                       MainDataArray.InsertRange(Start_Address, tmpData);
                                   }
                               }
@@ -311,14 +307,12 @@ namespace UniversalPMBusGUI.Bootloader
                     // The checksum is expected at endAddress, and only the S3 line whose word
                     // range contains that address is rewritten.
                     int checksumAddr = endAddress;//upper limit for the addr
-                    int lowerEndAddress = endAddress - 1;
                     long lineAddress = 0;
                     int recordType = 0;
                     int sFileLineBytes = 0;
                     string S3_Record = string.Empty;
                     string tempSRecordLine = string.Empty;
                     progressValue = 0;
-                    int ctr = 0;
                     int ctr1 = 0;
                     foreach (string Sline in BootrecordLines)
                     {
@@ -328,7 +322,7 @@ namespace UniversalPMBusGUI.Bootloader
                             recordType = Convert.ToInt32(tempSRecordLine.Substring(1, 1));
                             if (recordType == 3)//if the S Record Type is 3
                             {
-                                int address_Bytes_Lenght = Convert.ToInt16(AddressLenght(recordType));//get the address_Bytes_Lenght from the function
+                                int address_Bytes_Lenght = AddressLenght(recordType);//get the address_Bytes_Lenght from the function
                                 lineAddress = Int32.Parse(tempSRecordLine.Substring(4, address_Bytes_Lenght * 2), System.Globalization.NumberStyles.AllowHexSpecifier);
                                 //get the start address here.
                                 int lineByteCount = int.Parse(tempSRecordLine.Substring(2,2), System.Globalization.NumberStyles.AllowHexSpecifier);
@@ -342,13 +336,13 @@ namespace UniversalPMBusGUI.Bootloader
                                 }
                                 else
                                 {
-                                    System.Diagnostics.Debug.Write("\n tempSRecordLIne: " + (string)(tempSRecordLine + "/r/n"));
+                                    System.Diagnostics.Debug.Write("\n tempSRecordLIne: " + tempSRecordLine + "/r/n");
                                     S3_Record = S3_Record + tempSRecordLine + "\r\n";
                                 }
                             }
                             else
                             {
-                                System.Diagnostics.Debug.Write("\n tempSRecordLIne: " + (string)(tempSRecordLine + "/r/n"));
+                                System.Diagnostics.Debug.Write("\n tempSRecordLIne: " + tempSRecordLine + "/r/n");
                                 S3_Record = S3_Record + tempSRecordLine + "\r\n";
                             }
                             Thread.Sleep(1);
@@ -390,7 +384,7 @@ namespace UniversalPMBusGUI.Bootloader
             
             int checkSum = 0;
 
-            progressValue = checkSum = 0;
+            progressValue = 0;
 
             ArrayList RangeArray = DataArray.GetRange(startAddr,recordNos);
             String rtempString = "";

@@ -85,7 +85,7 @@ namespace UniversalPMBusGUI.FRU
                 // the read throws.
                 set
                 {
-                    this.Length = (byte)value[this.Offset - 1];
+                    this.Length = value[this.Offset - 1];
                     this.Type = (type)value[this.Offset - 1];
                     this.bytes = new byte[this.Length];
                     int j = 0;
@@ -1366,7 +1366,6 @@ namespace UniversalPMBusGUI.FRU
                         m.NominalVoltage.Bytes = buffer;
                         m.MaxNegVoltageDeviation.Bytes = buffer;
                         m.MaxPosVoltageDeviation.Bytes = buffer;
-                        m.RippleAndNoise.Bytes = buffer;
                         m.RippleAndNoise.Bytes = buffer;
                         m.MinCurrentDraw.Bytes = buffer;
                         m.MaxCurrentDraw.Bytes = buffer;

@@ -286,8 +286,7 @@ namespace UniversalPMBusGUI.XDb
         /// </summary>
         public static void CloseXDb()
         {
-            while (xmlDocument != null)
-                xmlDocument = null;
+            xmlDocument = null;
         }
 
         /// <summary>
