@@ -71,7 +71,7 @@ namespace UniversalPMBusGUI.Bootloader
             int Polling = Communication.PollingDelayUponRetry;
             // The retry polling delay is raised to 1000 for the whole loop and put back
             // afterwards. If an exception escapes the loop, the raised delay stays in place.
-            Communication.PollingDelayUponRetry = 1000; // AAM-616: make polling more robust
+            Communication.PollingDelayUponRetry = 1000; // make polling more robust
             do
             {                
                 // GetRange throws if fewer than 8 entries remain from WriteBlockAddress.
@@ -102,7 +102,7 @@ namespace UniversalPMBusGUI.Bootloader
 
             } while (!(WriteBlockAddress >= EndAddress || UpdateSuccessFul == false));
 
-            Communication.PollingDelayUponRetry = Polling; // revert AAM-616
+            Communication.PollingDelayUponRetry = Polling; // put the polling delay back
         }      
 
 
@@ -122,7 +122,7 @@ namespace UniversalPMBusGUI.Bootloader
             double totalReadCount = (EndAddress + 1 - WriteBlockAddress) / 8;
          
             int Polling = Communication.PollingDelayUponRetry;
-            Communication.PollingDelayUponRetry = 1000; // AAM-616: make polling more robust
+            Communication.PollingDelayUponRetry = 1000; // make polling more robust
   
             do
             {               
@@ -146,7 +146,7 @@ namespace UniversalPMBusGUI.Bootloader
 
             } while (!(WriteBlockAddress >= EndAddress || UpdateSuccessFul == false));
 
-            Communication.PollingDelayUponRetry = Polling; // revert AAM-616
+            Communication.PollingDelayUponRetry = Polling; // put the polling delay back
         }
 
 

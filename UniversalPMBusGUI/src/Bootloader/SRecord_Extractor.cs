@@ -72,7 +72,7 @@ namespace UniversalPMBusGUI.Bootloader
                 int SfileLine_RecordType = Convert.ToInt32(Sfile_Line.Substring(1, 1));
                 // Only S1, S2 and S3 carry data; other lines fall through and return false with
                 // zeroed outputs.
-                if ((SfileLine_RecordType==1||SfileLine_RecordType==2||SfileLine_RecordType==3))
+                if ((SfileLine_RecordType==(int)SFile_RecordType.S1||SfileLine_RecordType==(int)SFile_RecordType.S2||SfileLine_RecordType==(int)SFile_RecordType.S3))
                 {
                     //line has data 
                     int Sfile_Line_Lenght = int.Parse(Sfile_Line.Substring(2, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
@@ -100,8 +100,8 @@ namespace UniversalPMBusGUI.Bootloader
                     }
                     return true;
                 }
-                else if ((SfileLine_RecordType == 0 || SfileLine_RecordType == 5 || 
-                        SfileLine_RecordType == 7 || SfileLine_RecordType == 8 || SfileLine_RecordType == 9))
+                else if ((SfileLine_RecordType == (int)SFile_RecordType.S0 || SfileLine_RecordType == (int)SFile_RecordType.S5 || 
+                        SfileLine_RecordType == (int)SFile_RecordType.S7 || SfileLine_RecordType == (int)SFile_RecordType.S8 || SfileLine_RecordType == (int)SFile_RecordType.S9))
                 {
                     // Header, count and termination records are expected and need no parsing.
                 }
@@ -320,7 +320,7 @@ namespace UniversalPMBusGUI.Bootloader
                         {
                             tempSRecordLine = Regex.Replace(Sline, "\r", "");
                             recordType = Convert.ToInt32(tempSRecordLine.Substring(1, 1));
-                            if (recordType == 3)//if the S Record Type is 3
+                            if (recordType == (int)SFile_RecordType.S3)//if the S Record Type is 3
                             {
                                 int address_Bytes_Lenght = AddressLenght(recordType);//get the address_Bytes_Lenght from the function
                                 lineAddress = Int32.Parse(tempSRecordLine.Substring(4, address_Bytes_Lenght * 2), System.Globalization.NumberStyles.AllowHexSpecifier);
