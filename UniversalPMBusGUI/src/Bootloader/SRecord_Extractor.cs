@@ -155,7 +155,7 @@ namespace UniversalPMBusGUI.Bootloader
         {
             int checkSum = 0;
             Console.WriteLine(sRecordLine);
-            if(sRecordLine != null && sRecordLine != string.Empty && sRecordLine != "")
+            if(sRecordLine != null && sRecordLine != string.Empty)
             {
                 // Counts the bytes from the count field up to, but not including, the trailing
                 // checksum byte: the two leading type characters and the two checksum characters
@@ -217,7 +217,7 @@ namespace UniversalPMBusGUI.Bootloader
         public ArrayList ExtractBootloaderFile(ref BackgroundWorker BckGndWorker,string FileName,int OPCODE_Lenght,ref int progressValue) 
         {
            progressValue=0;
-           bool IsFileExtracted=true;
+           bool IsRecordFileLineOK=true;
 
            ArrayList MainDataArray = InitializedArray(OPCODE_Lenght);
            if (File.Exists(FileName))
@@ -241,9 +241,9 @@ namespace UniversalPMBusGUI.Bootloader
                   {
                       if (sLine != null && sLine != " " && sLine != "")
                       {
-                          if (ExtractDataFromLine(sLine, out Start_Address, out tmpData, out checkSumm, out sFileLineBytes,out IsFileExtracted))
+                          if (ExtractDataFromLine(sLine, out Start_Address, out tmpData, out checkSumm, out sFileLineBytes,out IsRecordFileLineOK))
                           {
-                              if (IsFileExtracted)
+                              if (IsRecordFileLineOK)
                               {
                                   // Records that start past the image size are skipped. A record
                                   // starting near the end can still lengthen the list beyond its

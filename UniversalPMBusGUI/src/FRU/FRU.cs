@@ -310,9 +310,8 @@ namespace UniversalPMBusGUI.FRU
                 {
                     this.byteList = new List<byte>();
                     int i;
-                    byte j = 0;
                     // Keeps the raw bytes so the getter can hand back a copy.
-                    for (i = this.Offset; i <= this.Offset + (Length - 1); i++, j++)
+                    for (i = this.Offset; i <= this.Offset + (Length - 1); i++)
                         this.byteList.Add(value[i]);
 
                     ushort iBuffer = 0;
